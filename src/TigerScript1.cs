@@ -89,7 +89,7 @@ public class TigerScript1 : MonoBehaviour {
 							playersoundtest =false;
 						}
 						myTransform.animation.Play ("Attack");
-						StartCoroutine (Waitone (1.5f));
+						StartCoroutine (Waitfail (1.5f));
 					}
 				} else {
 					// While hitstatus is set the charge pauses; waithit hisses and resumes it
@@ -145,7 +145,7 @@ public class TigerScript1 : MonoBehaviour {
 	/// The overlay shows for waitTime seconds; failure applies only if the tiger is still alive
 	/// then.
 	/// </summary>
-	IEnumerator Waitone(float waitTime)
+	IEnumerator Waitfail(float waitTime)
 		
 	{
 		bloodtextshow = true;
