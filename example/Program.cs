@@ -69,25 +69,16 @@ static class Program {
 
 		var stag = Animal<Stag_Controller>("Stag", 20, 20);
 		stag.myTransform = stag.transform;
-		stag.starttarget = Point("Stag 1", 20, 35);
-		stag.target2 = Point("Stag 2", 35, 35);
-		stag.target3 = Point("Stag 3", 35, 50);
-		stag.target4 = Point("Stag 4", 20, 50);
+		(stag.starttarget, stag.target2, stag.target3, stag.target4) = Route("Stag", 20, 35);
 		stag.deathsound = new AudioClip { name = "stag death" };
 
 		var zebra = Animal<ZebraController_1>("Zebra", 70, 20);
 		zebra.myTransform = zebra.transform;
-		zebra.starttarget = Point("Zebra 1", 70, 35);
-		zebra.target2 = Point("Zebra 2", 85, 35);
-		zebra.target3 = Point("Zebra 3", 85, 50);
-		zebra.target4 = Point("Zebra 4", 70, 50);
+		(zebra.starttarget, zebra.target2, zebra.target3, zebra.target4) = Route("Zebra", 70, 35);
 
 		var tiger = Animal<TigerController3>("Tiger", 60, 60);
 		tiger.myTransform = tiger.transform;
-		tiger.starttarget = Point("Tiger 1", 60, 70);
-		tiger.target2 = Point("Tiger 2", 75, 70);
-		tiger.target3 = Point("Tiger 3", 75, 85);
-		tiger.target4 = Point("Tiger 4", 60, 85);
+		(tiger.starttarget, tiger.target2, tiger.target3, tiger.target4) = Route("Tiger", 60, 70);
 		tiger.player = player;
 		tiger.playersound = roar;
 		tiger.bloodtext = bloodtext;
@@ -121,6 +112,10 @@ static class Program {
 		point.position = new Vector3(x, Terrain.activeTerrain.SampleHeight(new Vector3(x, 0, z)), z);
 		return point;
 	}
+
+	/// <summary>The four waypoints of a patrol: a square of side 15 from its start, numbered in the order walked.</summary>
+	static (Transform, Transform, Transform, Transform) Route(string name, float x, float z) =>
+		(Point(name + " 1", x, z), Point(name + " 2", x + 15, z), Point(name + " 3", x + 15, z + 15), Point(name + " 4", x, z + 15));
 
 	static GameObject Bullet() {
 		var bullet = new GameObject("Bullet") { tag = "Bullet" };
